@@ -1,0 +1,9 @@
+using System.Collections.Concurrent;
+using UnityEngine;
+
+namespace Easy.Network
+{
+	public class BaseService
+	{
+	}
+}
