@@ -21,7 +21,7 @@ public class GameNetStateComponent : BaseBehaviour
             {
                 check_net_time = Time.time;
                 //广播网络状态改变
-                SoulEngine.Singleton<EventBus>.Instance.BroadCastEvent("OnInternetStateRefresh", Application.internetReachability);
+                Singleton<EventBus>.Instance.BroadCastEvent("OnInternetStateRefresh", Application.internetReachability);
                 net_state = Application.internetReachability;
             }
         }

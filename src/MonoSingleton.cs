@@ -60,6 +60,12 @@ public class MonoSingleton<T> : MonoBehaviour where T : Component
             DontDestroyOnLoad(this.gameObject);
         }
         AddListeners();
+        Init();
+    }
+
+    protected virtual void Init()
+    {
+
     }
 
     protected virtual void OnDestroy()

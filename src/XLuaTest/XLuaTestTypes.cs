@@ -48,3 +48,12 @@ namespace XLuaTest
     [CSharpCallLua]
     public delegate Vector3 Vector3Param(Vector3 p);
 }
+
+namespace XLuaTest
+{
+    public struct MyStruct
+    {
+        public int a;
+        public int b;
+    }
+}

@@ -18,6 +18,7 @@ namespace Easy.Framework
         protected override void Awake()
         {
             base.Awake();
+            Easy.Lua.LuaEnvManager.OnLuaEnvDispose += LuaEnvManager_OnLuaEnvDispose;
         }
 
         void Update()
@@ -108,6 +109,7 @@ namespace Easy.Framework
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            Easy.Lua.LuaEnvManager.OnLuaEnvDispose -= LuaEnvManager_OnLuaEnvDispose;
             OnDispose();
         }
 

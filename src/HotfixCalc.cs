@@ -1,0 +1,6 @@
+/// <summary>
+/// Calculator handed to Lua through TestOutDelegate.
+/// </summary>
+public class HotfixCalc
+{
+}
