@@ -16,6 +16,10 @@ public class AppConfigInfo
     public int open_log_warning = 1; //Debug.LogWarning
     public int open_log_error = 1; //Debug.LogError
     public int open_error_window = 1; //输出LogError展示窗口
+    /// <summary>
+    /// Version server that VersionManager checks.
+    /// </summary>
+    public string server_url = "https://cdn.example/minifps_dev";//服务器URL
 }
 
 public class AppConfig
@@ -60,8 +64,12 @@ public class AppConfig
                
         }, failedAction);
     }
+    /// <summary>
+    /// Writes Info as JSON to the StreamingAssets file that LoadConfig reads.
+    /// </summary>
     public static void SaveConfig()
     {
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Application.streamingAssetsPath, "AppConfig.json"), JsonUtility.ToJson(Info, true));
     }
 
     public static void CreateConfig()

@@ -342,7 +342,11 @@ public class VersionConfig
         PlayerPrefs.SetString(KEY_LOCAL_VERSION_CONFIG, JsonUtility.ToJson(localVersionInfo));
     }
 
+    /// <summary>
+    /// Writes buildVersionInfo as JSON to the StreamingAssets file that LoadBuildConfig reads.
+    /// </summary>
     public static void SaveBuildVersionConfig()
     {
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Application.streamingAssetsPath, "Version.json"), JsonUtility.ToJson(buildVersionInfo, true));
     }
 }

@@ -34,7 +34,7 @@ public abstract class World : IDisposable
         Application.dataPath = Path.Combine(Root, "src");
         Application.streamingAssetsPath = Path.Combine(Root, "src", "StreamingAssets");
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        Debug.unityLogger.logEnabled = true;
+        Log.IsLogAll = Log.IsLogInfo = Log.IsLogPrint = Log.IsLogWarning = Log.IsLogError = true;
     }
 
     protected static void SetStatic(Type type, string field, object value)

@@ -35,7 +35,6 @@ namespace Easy.Framework
         /// Static, and replaced by every StartCheckVersion call.
         /// </summary>
         public static Action onCompleteAction;
-        private const string SERVER_URL = "https://cdn.example/minifps_dev";//服务器URL
         private const string VERSION_NAME = "Version.json";
         /// <summary>
         /// 2 MiB (2,097,152 bytes), passed to every ZipHelper.UnzipTo call.
@@ -50,7 +49,7 @@ namespace Easy.Framework
 
         public void StartCheckVersion(Action completeAction)
         {
-            Log.Info("SERVER_URL: ", SERVER_URL);
+            Log.Info("SERVER_URL: ", AppConfig.Info.server_url);
             onCompleteAction = completeAction;
             Singleton<EventBus>.Instance.AddEventHandler<NetworkReachability>("OnInternetStateRefresh", OnInternetStateRefresh);
             Singleton<EventBus>.Instance.BroadCastEvent("OnVersionRefresh", "版本号：" + GetAppVersion());
@@ -238,7 +237,7 @@ namespace Easy.Framework
             }
             Singleton<EventBus>.Instance.BroadCastEvent("OnVersionDesRefresh", "检查版本更新...");
             UpdateProgress(0);
-            string www = FileHelper.Combine(SERVER_URL + "/" + PlatformHelper.PlatformName, VERSION_NAME);
+            string www = FileHelper.Combine(AppConfig.Info.server_url + "/" + PlatformHelper.PlatformName, VERSION_NAME);
             Log.Print($"---------------- 获取服务器版本! www: {www}");
             HttpMgr.GetHandler(www, (progress) =>
             {
@@ -340,7 +339,7 @@ namespace Easy.Framework
             if (downloadIndex < downloadResArr.Length)
             {
                 var resInfo = downloadResArr[downloadIndex];
-                string www = FileHelper.Combine(SERVER_URL + "/" + PlatformHelper.PlatformName + "/Res", resInfo.name + ".zip");
+                string www = FileHelper.Combine(AppConfig.Info.server_url + "/" + PlatformHelper.PlatformName + "/Res", resInfo.name + ".zip");
 
                 Log.Print("---------------- 资源URL:" + www);
 
