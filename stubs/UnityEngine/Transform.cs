@@ -88,6 +88,20 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 
+        /// <summary>As in Unity, adding a RectTransform replaces the object's Transform.</summary>
+        internal RectTransform ReplaceWithRect()
+        {
+            var r = new RectTransform { gameObject = gameObject };
+            CopyTo(r);
+            var p = m_Parent;
+            r.m_Parent = p;
+            if (p != null) p.m_Children[p.m_Children.IndexOf(this)] = r;
+            foreach (var c in m_Children) { c.m_Parent = r; r.m_Children.Add(c); }
+            gameObject.m_Components[0] = r;
+            m_Destroyed = true;
+            return r;
+        }
+
         internal virtual void CopyTo(Transform t)
         {
             t.localPosition = localPosition; t.localRotation = localRotation; t.localScale = localScale;
