@@ -40,8 +40,7 @@ public class ImportConfig
     private static string configPath = Application.dataPath + "/Config/Editor/ImportConfig.json";
 
     /// <summary>
-    /// LoadConfig only returns the field, so this stays null and nothing is ever read from
-    /// configPath.
+    /// Loaded from configPath on first use; null while that file does not exist.
     /// </summary>
     public static ImportConfigInfo importConfigInfo
     {
@@ -55,12 +54,28 @@ public class ImportConfig
         }
     }
 
+    /// <summary>
+    /// Reads the JSON at configPath; the current info stays when the file does not exist.
+    /// </summary>
     public static ImportConfigInfo LoadConfig()
     {
+        if (System.IO.File.Exists(configPath))
+        {
+            _importConfigInfo = JsonUtility.FromJson<ImportConfigInfo>(System.IO.File.ReadAllText(configPath));
+        }
         return _importConfigInfo;
     }
 
+    /// <summary>
+    /// Writes the current info, or a new empty one, as JSON to configPath.
+    /// </summary>
     public static void CreateConfig()
     {
+        if (_importConfigInfo == null)
+        {
+            _importConfigInfo = new ImportConfigInfo();
+        }
+        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(configPath));
+        System.IO.File.WriteAllText(configPath, JsonUtility.ToJson(_importConfigInfo, true));
     }
 }

@@ -9,10 +9,19 @@ public class MainThreadManager : Singleton<MainThreadManager>
     public void Update()
     {
         // Drains the whole queue, including actions that callbacks post during this call.
-        // Callbacks run on whichever thread calls Update.
-        while (queue.Count > 0)
+        // Callbacks run on whichever thread calls Update. The queue is locked because other
+        // threads post to it while this runs.
+        while (true)
         {
-            var action = queue.Dequeue();
+            System.Action action;
+            lock (queue)
+            {
+                if (queue.Count == 0)
+                {
+                    break;
+                }
+                action = queue.Dequeue();
+            }
             if (action != null)
             {
                 action();
@@ -28,7 +37,7 @@ public class MainThreadManager : Singleton<MainThreadManager>
     public void Post(System.Action<object> callback, object state)
     {
         // A null callback is accepted and simply skipped when the action runs.
-        queue.Enqueue(() =>
+        Enqueue(() =>
         {
             if (callback != null)
             {
@@ -43,12 +52,20 @@ public class MainThreadManager : Singleton<MainThreadManager>
     /// <param name="callback"></param>
     public void Post(System.Action callback)
     {
-        queue.Enqueue(() =>
+        Enqueue(() =>
         {
             if (callback != null)
             {
                 callback();
             }
         });
+    }
+
+    private void Enqueue(System.Action action)
+    {
+        lock (queue)
+        {
+            queue.Enqueue(action);
+        }
     }
 }

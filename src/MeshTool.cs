@@ -1,10 +1,34 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Easy.Framework;
 
 public class MeshTool
 {
+    /// <summary>
+    /// Combines the skinned meshes below t into one renderer on t, with t as the root bone; the
+    /// children's renderers are removed.
+    /// </summary>
     public static void CombineSkinnedMesh(Transform t)
     {
+        List<SkinnedMeshRenderer> children = new List<SkinnedMeshRenderer>();
+        foreach (SkinnedMeshRenderer smr in t.GetComponentsInChildren<SkinnedMeshRenderer>())
+        {
+            if (smr.transform != t)
+            {
+                children.Add(smr);
+            }
+        }
+        if (children.Count == 0)
+        {
+            return;
+        }
+        SkinnedMeshRenderer skinnedMeshRenderer = t.gameObject.AddComponentEx<SkinnedMeshRenderer>();
+        skinnedMeshRenderer.sharedMaterial = children[0].sharedMaterial;
+        CombineSkinnedMesh(skinnedMeshRenderer, children.ToArray(), t);
+        foreach (SkinnedMeshRenderer smr in children)
+        {
+            Object.Destroy(smr);
+        }
     }
     /// <summary>
     /// Submesh 0 of every child is merged into one submesh and all other submeshes into a second;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Easy.Framework
@@ -74,6 +75,9 @@ namespace Easy.Framework
         void RemoveTimer(int seq)
         {
             m_removeList.Add(seq);
+            // A timer still waiting to join is dropped from the queue, because the removal pass
+            // only sees timers that have joined.
+            m_addList = new Queue<TimerBaseInfo>(m_addList.Where(info => info.timeSeq != seq));
         }
         #endregion
 
