@@ -232,6 +232,8 @@ namespace UnityEngine
             pixels = Enumerable.Repeat(Color.white, Math.Max(0, w * h)).ToArray();
         }
 
+        static int Pow2(int n) { int p = 1; while (p < n) p *= 2; return p; }
+
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
@@ -262,11 +264,12 @@ namespace UnityEngine
 
         public void Apply() { }
 
-        /// <summary>Packs the textures in rows into this texture (grown to fit) and returns each one's
-        /// rect in UV units.</summary>
+        /// <summary>Packs the textures in rows into this texture, resized to the powers of two that
+        /// fit them, and returns each one's rect in UV units.</summary>
         public Rect[] PackTextures(Texture2D[] textures, int padding)
         {
-            int atlasW = Math.Max(width, textures.Length == 0 ? 1 : textures.Max(t => t.width));
+            int area = textures.Sum(t => (t.width + padding) * (t.height + padding));
+            int atlasW = Pow2(Math.Max((int)Math.Ceiling(Math.Sqrt(area)), textures.Length == 0 ? 1 : textures.Max(t => t.width)));
             var places = new List<int[]>();
             int x = 0, y = 0, rowH = 0;
             foreach (var t in textures)
@@ -276,7 +279,7 @@ namespace UnityEngine
                 x += t.width + padding;
                 rowH = Math.Max(rowH, t.height);
             }
-            int atlasH = Math.Max(1, y + rowH);
+            int atlasH = Pow2(Math.Max(1, y + rowH));
             Resize(atlasW, atlasH);
             var rects = new Rect[textures.Length];
             for (int k = 0; k < textures.Length; k++)
