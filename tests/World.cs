@@ -19,6 +19,7 @@ public abstract class World : IDisposable
     protected World()
     {
         UnityHost.Reset();
+        Easy.Framework.FAssetBundlePool.Dispose();
         foreach (var type in typeof(Singleton<>).Assembly.GetTypes())
         {
             var b = type.BaseType;

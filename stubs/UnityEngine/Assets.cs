@@ -143,14 +143,20 @@ namespace UnityEngine
             return req;
         }
 
+        /// <summary>An unloaded bundle gives no assets.</summary>
         public T LoadAsset<T>(string name) where T : Object
         {
+            if (m_Destroyed) { Debug.LogError("AssetBundle " + this.name + " has been unloaded."); return null; }
             return assets.TryGetValue(name ?? string.Empty, out var a) ? a as T : null;
         }
 
         public Object LoadAsset(string name) { return LoadAsset<Object>(name); }
 
-        public T[] LoadAllAssets<T>() where T : Object { return assets.Values.OfType<T>().ToArray(); }
+        public T[] LoadAllAssets<T>() where T : Object
+        {
+            if (m_Destroyed) { Debug.LogError("AssetBundle " + name + " has been unloaded."); return new T[0]; }
+            return assets.Values.OfType<T>().ToArray();
+        }
 
         public void Unload(bool unloadAllLoadedObjects)
         {

@@ -13,7 +13,6 @@ namespace Easy.Framework
             AssetBundle shaderBundle = FAssetBundlePool.RequestAssetBundleImmediate("Shader");
             if (shaderBundle != null)
             {
-                FAssetBundlePool.CachingAssetBundle("Shader");
                 Shader[] shaders = shaderBundle.LoadAllAssets<Shader>();
                 foreach (var shader in shaders)
                 {
@@ -23,6 +22,9 @@ namespace Easy.Framework
                         shaderDict.Add(shader.name, shader);
                     }
                 }
+                // The pool keeps names lowercased. The file data is freed only once the shaders
+                // are loaded, since an unloaded bundle gives no assets.
+                FAssetBundlePool.CachingAssetBundle("shader");
             }
         }
 
