@@ -15,6 +15,8 @@ public sealed class LoopbackHttp : IDisposable
     public readonly string Url;
     public readonly ConcurrentDictionary<string, byte[]> Files = new ConcurrentDictionary<string, byte[]>();
     public readonly ConcurrentDictionary<string, int> Hits = new ConcurrentDictionary<string, int>();
+    /// <summary>Each request as "METHOD path|Authorization|Content-Type|body".</summary>
+    public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
 
     public LoopbackHttp()
     {
@@ -43,6 +45,8 @@ public sealed class LoopbackHttp : IDisposable
             try { ctx = await listener.GetContextAsync(); } catch (Exception) { return; }
             var path = ctx.Request.Url.AbsolutePath;
             if (ctx.Request.HttpMethod == "GET") Hits.AddOrUpdate(path, 1, (k, n) => n + 1);
+            string text = await new StreamReader(ctx.Request.InputStream).ReadToEndAsync();
+            Requests.Enqueue(ctx.Request.HttpMethod + " " + path + "|" + ctx.Request.Headers["Authorization"] + "|" + ctx.Request.ContentType + "|" + text);
             try
             {
                 if (Files.TryGetValue(path, out var body))

@@ -119,6 +119,7 @@ public class StartTests : World
         ServeVersion(2, 0);
         Launch(true);
         Assert.True(UnityHost.RunUntilReal(() => descriptions.Contains("请前往应用商店下载最新版本！"), 10, 0.1f));
+        UnityHost.RunUntil(() => Time.time > 2.5f, 100, 0.1f);
         Application.internetReachability = NetworkReachability.NotReachable;
         Assert.True(UnityHost.RunUntilReal(() => tips.Contains("网络无响应"), 10, 0.1f));
         Assert.Equal(1, server.HitsOf(VersionPath));

@@ -94,7 +94,22 @@ namespace Easy.Framework
                 socket.BeginReceive(data, 0, data.Length, SocketFlags.None, (asyncResult =>
                 {
                     //接收完毕，完成数据接收
-                    int length = socket.EndReceive(asyncResult);
+                    int length;
+                    try
+                    {
+                        length = socket.EndReceive(asyncResult);
+                    }
+                    catch (Exception e)
+                    {
+                        // The socket was closed, by Disconnect or by the network: receiving ends.
+                        Log.Print("ReciveAsyn: " + e.Message);
+                        return;
+                    }
+                    // Zero bytes on TCP means the peer closed the connection: receiving ends.
+                    if (length == 0 && protocolType == ProtocolType.Tcp)
+                    {
+                        return;
+                    }
                     byte[] CopyData = new byte[length];
                     Array.Copy(data, 0, CopyData, 0, length);
                     

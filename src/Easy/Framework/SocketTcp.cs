@@ -53,7 +53,11 @@ namespace Easy.Framework
                 SocketAsyncEventArgs args = new SocketAsyncEventArgs();
                 args.RemoteEndPoint = remoteIp;
                 args.Completed += (sender, e) => { OnConnectComplete(sender, e); };
-                socket.ConnectAsync(args);
+                // A connect that finishes at once raises no Completed event, so it is handled here.
+                if (!socket.ConnectAsync(args))
+                {
+                    OnConnectComplete(socket, args);
+                }
 
             }
             catch (Exception)
