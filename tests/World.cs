@@ -29,6 +29,9 @@ public abstract class World : IDisposable
         SetStatic(typeof(VersionConfig), "_localVersionInfo", null);
         SetStatic(typeof(VersionConfig), "_buildVersionInfo", null);
         SetStatic(typeof(AppConfig), "_info", null);
+        AndroidJavaObject.Calls.Clear();
+        AndroidJavaObject.Answers.Clear();
+        Umeng.Analytics.Events.Clear();
         Persistent = Path.Combine(Path.GetTempPath(), "world-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Persistent);
         Application.persistentDataPath = Persistent;

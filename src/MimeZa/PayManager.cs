@@ -18,6 +18,7 @@ namespace MimeZa
         {
             payCallBack = callback;
             productId = productID;
+            SDKManager.Instance.Pay(productID, goods, price, order);
         }
 
         public void ResetPay(Action<bool, string[]> callback, string order = "")

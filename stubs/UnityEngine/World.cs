@@ -93,18 +93,26 @@ namespace UnityEngine
     }
 
     /// <summary>The Java side of the device: every call is recorded in Calls and answered with the
-    /// return type's default; GetStatic of currentActivity gives a placeholder object.</summary>
+    /// return type's default, or with what a test put in Answers ("class.method"); GetStatic of
+    /// currentActivity gives a placeholder object. No purchase is ever reported as paid.</summary>
     public class AndroidJavaObject : IDisposable
     {
         public static readonly List<KeyValuePair<string, object[]>> Calls = new List<KeyValuePair<string, object[]>>();
+        public static readonly Dictionary<string, object> Answers = new Dictionary<string, object>();
         protected readonly string className;
 
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
         public void Call(string methodName, params object[] args) { Record(methodName, args); }
-        public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return default(T); }
+        public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
         public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
-        public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return default(T); }
+        public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
+
+        T Answer<T>(string method, object[] args)
+        {
+            Record(method, args);
+            return Answers.TryGetValue(className + "." + method, out var v) ? (T)v : default(T);
+        }
 
         public T GetStatic<T>(string fieldName)
         {
