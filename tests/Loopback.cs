@@ -70,5 +70,15 @@ public sealed class LoopbackHttp : IDisposable
         return ms.ToArray();
     }
 
+    /// <summary>The start of a PNG file: its signature and the header's width and height.</summary>
+    public static byte[] Png(byte width, byte height)
+    {
+        var png = new byte[32];
+        new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }.CopyTo(png, 0);
+        png[19] = width;
+        png[23] = height;
+        return png;
+    }
+
     public void Dispose() { listener.Close(); }
 }

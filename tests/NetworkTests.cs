@@ -211,9 +211,7 @@ public class NetworkTests : World
     {
         using (var http = new LoopbackHttp())
         {
-            var png = new byte[32];
-            new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }.CopyTo(png, 0);
-            png[19] = 7; png[23] = 5;
+            var png = LoopbackHttp.Png(7, 5);
             http.Files["/text"] = Encoding.UTF8.GetBytes("hello");
             http.Files["/icon.png"] = png;
             var results = new ConcurrentQueue<string>();

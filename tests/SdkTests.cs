@@ -112,9 +112,7 @@ public class SdkTests : World
     {
         using (var http = new LoopbackHttp())
         {
-            var png = new byte[32];
-            new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }.CopyTo(png, 0);
-            png[19] = 7; png[23] = 5;
+            var png = LoopbackHttp.Png(7, 5);
             http.Files["/a1.png"] = png;
             http.Files["/a2.png"] = png;
             AndroidJavaObject.Answers[Java + "isShowWXApplet"] = true;

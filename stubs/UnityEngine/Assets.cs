@@ -150,8 +150,6 @@ namespace UnityEngine
             return assets.TryGetValue(name ?? string.Empty, out var a) ? a as T : null;
         }
 
-        public Object LoadAsset(string name) { return LoadAsset<Object>(name); }
-
         public T[] LoadAllAssets<T>() where T : Object
         {
             if (m_Destroyed) { Debug.LogError("AssetBundle " + name + " has been unloaded."); return new T[0]; }
@@ -314,7 +312,6 @@ namespace UnityEngine
     {
         public Texture2D texture { get; set; }
         public Rect textureRect { get; set; }
-        public Rect rect { get { return textureRect; } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {

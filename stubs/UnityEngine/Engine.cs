@@ -126,9 +126,6 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonSerializer.Serialize(d));
         }
 
-        public static bool HasKey(string key) { return Read().ContainsKey(key); }
-
-        public static void DeleteAll() { if (File.Exists(FilePath)) File.Delete(FilePath); }
     }
 
     /// <summary>Public and [SerializeField] fields only, never properties; defaults kept for missing keys.</summary>

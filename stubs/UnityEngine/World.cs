@@ -137,25 +137,16 @@ namespace UnityEngine
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public class UnityEvent
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
     }
 
-    public class UnityEvent<T0>
-    {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
-        public void Invoke(T0 arg) { foreach (var l in listeners.ToArray()) l(arg); }
-    }
 }
 
 namespace UnityEngine.EventSystems
@@ -172,7 +163,6 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public Sprite sprite { get; set; }
     }
 
     public class RawImage : Graphic
@@ -233,8 +223,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         static Scene active = new Scene { name = "Main" };
 
-        public static Scene GetActiveScene() { return active; }
-
         public static void LoadScene(string sceneName)
         {
             UnityHost.pendingSceneLoad = () => Load(sceneName);
@@ -271,7 +259,6 @@ namespace UnityEngine.U2D
     public class SpriteAtlas : Object
     {
         internal readonly List<Sprite> sprites = new List<Sprite>();
-        public int spriteCount { get { return sprites.Count; } }
         public Sprite GetSprite(string name) { return sprites.FirstOrDefault(s => s.name == name); }
     }
 
