@@ -38,14 +38,14 @@ function OnDestroy() _G.lastWindow = self end";
         File.WriteAllText(Path.Combine(resources, "LuaTestWindow.lua"), Script);
         File.WriteAllText(Path.Combine(resources, "Broken.lua"), "this is not lua");
         Application.dataPath = data;
-        Application.logMessageReceived += OnLog;
+        Application.logMessageReceivedThreaded += OnLog;
     }
 
     void OnLog(string condition, string stackTrace, LogType type) { if (type == LogType.Error || type == LogType.Exception) errors.Add(condition); }
 
     public override void Dispose()
     {
-        Application.logMessageReceived -= OnLog;
+        Application.logMessageReceivedThreaded -= OnLog;
         base.Dispose();
     }
 

@@ -12,14 +12,14 @@ public class WindowTests : World
 
     public WindowTests()
     {
-        Application.logMessageReceived += OnLog;
+        Application.logMessageReceivedThreaded += OnLog;
     }
 
     void OnLog(string condition, string stackTrace, LogType type) { logs.Add(type + ":" + condition); }
 
     public override void Dispose()
     {
-        Application.logMessageReceived -= OnLog;
+        Application.logMessageReceivedThreaded -= OnLog;
         base.Dispose();
     }
 

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine: Transform and RectTransform (hierarchy, local and world values).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> m_Children = new List<Transform>();
         Transform m_Parent;
@@ -85,8 +84,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 
         /// <summary>As in Unity, adding a RectTransform replaces the object's Transform.</summary>
         internal RectTransform ReplaceWithRect()
