@@ -569,8 +569,6 @@ namespace XLua.LuaDLL
         public static int xlua_tointeger(IntPtr L, int index) { return (int)S(L).ToNumber(index); }
         public static void lua_pushboolean(IntPtr L, bool value) { S(L).PushBoolean(value); }
         public static void lua_pushnumber(IntPtr L, double value) { S(L).PushNumber(value); }
-        public static void lua_pushnil(IntPtr L) { S(L).PushNil(); }
-        public static void lua_pushstring(IntPtr L, string value) { S(L).PushString(value); }
 
         /// <summary>Strings and numbers as text; anything else gives null.</summary>
         public static string lua_tostring(IntPtr L, int index)
