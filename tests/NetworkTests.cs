@@ -132,7 +132,6 @@ public class NetworkTests : World
         SocketUdpMgr.Connect("127.0.0.1", ((IPEndPoint)server.Client.LocalEndPoint).Port);
         Assert.Equal(ESocketStateType.Connected, SocketUdpMgr.GetSocketStateType());
         SocketUdpMgr.SendMessage(new WritePacket(1, 1, 3, 0, 0, 0, Encoding.UTF8.GetBytes("ping")));
-        var from = new IPEndPoint(IPAddress.Any, 0);
         var receive = server.ReceiveAsync();
         Assert.True(UnityHost.RunUntilReal(() => receive.IsCompleted, 5));
         Assert.Equal("ping", Body(new SReadPacket(receive.Result.Buffer)));

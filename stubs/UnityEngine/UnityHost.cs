@@ -140,7 +140,6 @@ namespace UnityEngine
                     c.waitFor = cur;
                     c.yieldFrame = Time.frameCount;
                     c.yieldTick = inEndOfFrame ? tick : tick - 1;
-                    if (cur is WaitForEndOfFrame && !inEndOfFrame) c.yieldTick = tick - 1;
                     break;
                 }
             }

@@ -520,7 +520,7 @@ return wrap, meta, class, namespace";
         public object[] DoString(byte[] chunk, string chunkName = "chunk", LuaTable env = null)
         {
             int top = lua.GetTop();
-            if (lua.LoadBuffer(chunk, chunkName) != LuaStatus.OK || Run(env, top) != LuaStatus.OK)
+            if (lua.LoadBuffer(chunk, chunkName) != LuaStatus.OK || Run(env) != LuaStatus.OK)
             {
                 var msg = lua.ToString(-1);
                 lua.SetTop(top);
@@ -532,7 +532,7 @@ return wrap, meta, class, namespace";
             return results;
         }
 
-        LuaStatus Run(LuaTable env, int top)
+        LuaStatus Run(LuaTable env)
         {
             if (env != null)
             {
