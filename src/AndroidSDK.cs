@@ -75,6 +75,7 @@ public class AndroidSDK : ISDK
 
     public void resetPay(string order)
     {
+        mMimeZaClass.CallStatic("resetPay", order);
     }
 
     public string GetMetaValue(string name)
@@ -98,8 +99,12 @@ public class AndroidSDK : ISDK
         mMimeZaClass.CallStatic("shareActionBoard", sJavaObject, image, title, context, url, icon);
     }
 
+    /// <summary>
+    /// The id comes back as a message to SDKHandler.UserIdCallback.
+    /// </summary>
     public void GetUserId()
     {
+        mMimeZaClass.CallStatic("getUserId");
     }
 
 

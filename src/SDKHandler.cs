@@ -19,6 +19,27 @@ public class SDKHandler : MonoSingleton<SDKHandler>
         public string adsType;
     }
 
+    [Serializable]
+    private class PayResultData
+    {
+        public string productId;
+        public bool result;
+        public string failResult = "0";
+    }
+
+    [Serializable]
+    private class RestoreResultData
+    {
+        public string productIds;
+        public bool result;
+    }
+
+    [Serializable]
+    private class ShareResultData
+    {
+        public bool result;
+    }
+
     public void AdsCallback(string json)
     {
         var result = JsonUtility.FromJson<AdsResult>(json);
@@ -26,5 +47,27 @@ public class SDKHandler : MonoSingleton<SDKHandler>
         {
             AdsResultCallback(result.senceName, result.adsType);
         }
+    }
+
+    public void PayCallback(string json)
+    {
+        var data = JsonUtility.FromJson<PayResultData>(json);
+        MimeZa.PayManager.Instance.PayResult(data.productId, data.result, data.failResult);
+    }
+
+    public void RestoreCallback(string json)
+    {
+        var data = JsonUtility.FromJson<RestoreResultData>(json);
+        MimeZa.PayManager.Instance.PayRestore(data.productIds, data.result);
+    }
+
+    public void ShareCallback(string json)
+    {
+        MimeZa.ShareManager.Instance.ShareResult(JsonUtility.FromJson<ShareResultData>(json).result);
+    }
+
+    public void UserIdCallback(string userId)
+    {
+        SDKManager.Instance.UserId = userId;
     }
 }

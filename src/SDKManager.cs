@@ -22,6 +22,8 @@ public class SDKManager : Singleton<SDKManager>
         Debug.unityLogger.logEnabled = false;
 
         sdk = new AndroidSDK();
+        // The receiver of the platform's replies (the GameObject "SDKHandler").
+        SDKHandler.CreateInstance();
 
         if (SdkEnabled)
         {
@@ -69,6 +71,8 @@ public class SDKManager : Singleton<SDKManager>
     {
         if (!SdkEnabled)
             return;
+
+        Umeng.Analytics.Event(id.ToString());
     }
 
     public void Event(string evt)

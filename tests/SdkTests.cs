@@ -85,26 +85,40 @@ public class SdkTests : World
         Assert.Equal(new[] { "vibrate(5)", "pay(u,p,g,1,o)", "appflyerTrackEvent(evt,)", "vibrate(7)", "exit(activity)" }, Calls());
     }
 
+    static void Reply(string method, string message)
+    {
+        UnityHost.SendMessage("SDKHandler", method, message);
+    }
+
     [Fact]
-    public void PayAndShare_HandOnToSDKManager_AndReportTheirResults()
+    public void PayShareAndAds_HandOnToSDKManager_AndTheDeviceRepliesReachTheGame()
     {
         var results = new List<string>();
+        SDKHandler.AdsResultCallback = (scene, type) => results.Add("ads " + scene + " " + type);
         PayManager.Instance.Pay("p1", "gold", "6", (ok, state) => results.Add("pay " + ok + " " + state), "o1");
         Assert.Equal(new[] { "pay(,p1,gold,6,o1)" }, Calls());
         UnityHost.RunUntil(() => false, 10);
         Assert.Empty(results);
-        PayManager.Instance.PayResult("other", true);
-        PayManager.Instance.PayResult("p1", true);
-        PayManager.Instance.PayResult("p1", false, "3");
-        PayManager.Instance.PayResult("p1", false, "x");
-        PayManager.Instance.ResetPay((ok, ids) => results.Add("restore " + ok + " " + (ids == null ? "null" : string.Join("|", ids))));
-        PayManager.Instance.PayRestore("a,b", true);
-        PayManager.Instance.PayRestore("", false);
+        Reply("AdsCallback", "{\"senceName\":\"home\",\"adsType\":\"reward\"}");
+        Reply("PayCallback", "{\"productId\":\"other\",\"result\":true}");
+        Reply("PayCallback", "{\"productId\":\"p1\",\"result\":true}");
+        Reply("PayCallback", "{\"productId\":\"p1\",\"result\":false,\"failResult\":\"3\"}");
+        Reply("PayCallback", "{\"productId\":\"p1\",\"result\":false,\"failResult\":\"x\"}");
+        PayManager.Instance.ResetPay((ok, ids) => results.Add("restore " + ok + " " + (ids == null ? "null" : string.Join("|", ids))), "o2");
+        Reply("RestoreCallback", "{\"productIds\":\"a,b\",\"result\":true}");
+        Reply("RestoreCallback", "{\"productIds\":\"\",\"result\":false}");
         ShareManager.Instance.ShareImage("img", ok => results.Add("share " + ok));
-        ShareManager.Instance.ShareResult(true);
-        ShareManager.Instance.ShareResult(false);
-        Assert.Equal(new[] { "pay True 1", "pay False 3", "pay False 0", "restore True a|b", "restore False null", "share True", "share False" }, results);
-        Assert.Equal("shareActionBoard(activity,img)", Calls().Last());
+        Reply("ShareCallback", "{\"result\":true}");
+        Reply("ShareCallback", "{\"result\":false}");
+        Assert.Equal(new[] { "ads home reward", "pay True 1", "pay False 3", "pay False 0", "restore True a|b", "restore False null", "share True", "share False" }, results);
+        SDKHandler.AdsResultCallback = null;
+
+        SDKManager.Instance.GetUserId();
+        Reply("UserIdCallback", "u9");
+        Assert.Equal("u9", SDKManager.Instance.UserId);
+        SDKManager.Instance.EventID(42);
+        Assert.Equal(new[] { "42" }, Umeng.Analytics.Events);
+        Assert.Equal(new[] { "resetPay(o2)", "shareActionBoard(activity,img)", "getUserId()" }, Calls().Skip(1));
     }
 
     [Fact]

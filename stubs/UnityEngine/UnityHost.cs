@@ -123,6 +123,16 @@ namespace UnityEngine
                 if (Alive(b)) Call(b, "OnApplicationPause", paused);
         }
 
+        /// <summary>The platform sends a one-string message to the named object (as the Java side's
+        /// UnitySendMessage): each of its behaviours' method of that name gets the string.</summary>
+        public static void SendMessage(string objectName, string method, string message)
+        {
+            var go = GameObject.Find(objectName);
+            if (go == null) return;
+            foreach (var c in go.m_Components.ToArray())
+                if (c is MonoBehaviour b && Alive(b)) Call(b, method, message);
+        }
+
         static bool Alive(MonoBehaviour b) { return !b.m_Destroyed && b.gameObject != null; }
 
         internal static void Step(Coroutine c)
