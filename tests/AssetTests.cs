@@ -71,23 +71,38 @@ public class AssetTests : World
     }
 
     [Fact]
-    public void AsyncRequests_ShareOneLoad_OnALaterFrame()
+    public void AsyncRequests_ShareOneLoad_CountingEachCallerAndTheDependencies()
     {
+        Bundle("steel", "{}");
+        Bundle("palette", "{}");
+        Bundle("sword", "{}");
+        Bundle("Android", "{\"AssetBundleManifest\": {\"type\": \"AssetBundleManifest\", \"dependencies\": {\"hero\": [\"steel\"], \"steel\": [\"palette\"], \"sword\": [\"steel\"]}}}");
         var got = new List<AssetBundle>();
-        FAssetBundlePool.RequestAssetBundleAsync("hero", got.Add);
+        bool depsPooled = false;
+        FAssetBundlePool.RequestAssetBundleAsync("hero", ab => { depsPooled = Pooled("palette") != null; got.Add(ab); });
         FAssetBundlePool.RequestAssetBundleAsync("hero", got.Add);
         Assert.Empty(got);
         UnityHost.Frame();
+        Assert.True(depsPooled);
         Assert.Equal(2, got.Count);
         Assert.Same(got[0], got[1]);
-        Assert.Equal(1, Pooled("hero").refer_num);
         FAssetBundlePool.RequestAssetBundleAsync("hero", got.Add);
         Assert.Equal(3, got.Count);
-        FAssetBundlePool.CachingAssetBundle("hero");
+        Assert.Equal(3, Pooled("hero").refer_num);
+        var sword = FAssetBundlePool.RequestAssetBundleImmediate("sword");
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.True(got[0] != null);
+            FAssetBundlePool.RemoveAssetBundleRefer("hero");
+        }
         Assert.True(got[0] == null);
-        Assert.NotNull(Pooled("hero"));
+        Assert.Equal(1, Pooled("steel").refer_num);
+        Assert.Equal(2, Pooled("palette").refer_num);
+        FAssetBundlePool.CachingAssetBundle("sword");
+        Assert.True(sword == null);
+        Assert.NotNull(Pooled("sword"));
         FAssetBundlePool.Dispose();
-        Assert.Null(Pooled("hero"));
+        Assert.Null(Pooled("sword"));
     }
 
     [Fact]
@@ -160,10 +175,9 @@ public class AssetTests : World
     [Fact]
     public void Audio_PlaysFromPooledSources_WithStatesVolumesFadesAnd3D()
     {
-        FEasyAudio.SetAudioVolume(0.8f);
-        FEasyAudio.SetMusicVolume(0.5f);
         var click = new Speaker().PlayAudioEx("click");
-        Assert.Equal(0.8f, click.Volume);
+        Assert.Equal(1f, click.Volume);
+        FEasyAudio.SetMusicVolume(0.5f);
         Assert.False(click.IsReady || click.IsLoop || click.Mute);
         var source = click.audioSource;
         FEasyAudio.SetAudioState(false);
@@ -182,9 +196,13 @@ public class AssetTests : World
         UnityHost.RunUntil(() => Time.time >= 2.2f, 100, 0.1f);
         Assert.Equal(0f, music.Volume, 3);
         Assert.False(music.IsReady);
+        FEasyAudio.SetMusicVolume(0.3f);
+        Assert.Equal(0f, music.Volume, 3);
         FEasyAudio.SetMusicState(true);
         UnityHost.Frame(0.5f);
-        Assert.Equal(0.5f, music.Volume, 2);
+        Assert.Equal(0.15f, music.Volume, 2);
+        UnityHost.Frame(0.6f);
+        Assert.Equal(0.3f, music.Volume, 2);
 
         var spot = FEasyAudio.PlayAudio3D("click", new Vector3(1, 2, 3), 2, 20);
         Assert.Equal(new Vector3(1, 2, 3), spot.audioSource.transform.position);

@@ -26,8 +26,8 @@ namespace Easy.Framework
         }
 
         /// <summary>
-        /// Handlers run in subscription order, so the pool's bookkeeping handler runs after the
-        /// callbacks added before it.
+        /// Handlers run in subscription order, so the pool's bookkeeping handler, added first,
+        /// runs before the callers' callbacks.
         /// </summary>
         public event Action<AssetBundle> onComplete;
     }

@@ -128,15 +128,15 @@ namespace Easy.Framework
             Dispose(true);
         }
         /// <summary>
-        /// Fades to full volume 1 over one second, not to the manager's MusicVolume.
+        /// Fades from 0 to the given volume over one second.
         /// </summary>
-        public void FadeIn()
+        public void FadeIn(float volume)
         {
             Mute = false;
             if (audioSource != null)
             {
                 Volume = 0;
-                audioSource.DOFade(1, 1);
+                audioSource.DOFade(volume, 1);
             }
         }
         /// <summary>
@@ -223,7 +223,7 @@ namespace Easy.Framework
         }
 
         /// <summary>
-        /// Both volumes start at 0 until assigned, so sounds and music are silent before then.
+        /// Both volumes start at 1 (full), as both states start on.
         /// </summary>
         public float AudioVolume
         {
@@ -241,6 +241,8 @@ namespace Easy.Framework
             base.Awake();
             _AudioState = true;
             _MusicState = true;
+            _AudioVolume = 1;
+            _MusicVolume = 1;
         }
 
         protected override void AddListeners()
@@ -273,7 +275,7 @@ namespace Easy.Framework
             {
                 if (item != null)
                     if (MusicState)
-                        item.FadeIn();
+                        item.FadeIn(MusicVolume);
                     else
                         item.FadeOut();
             }
@@ -290,6 +292,9 @@ namespace Easy.Framework
         //刷新音乐大小
         public void RefreshMusicVolume()
         {
+            // Switched-off music stays at volume 0; turning it back on fades to the new volume.
+            if (!MusicState)
+                return;
             foreach (var item in musicList)
             {
                 if (item != null)

@@ -69,8 +69,8 @@ namespace Easy.Framework
         }
 
         /// <summary>
-        /// Concurrent requests for one name share a single load. Only the first load is counted, so
-        /// later callers of the same in-flight load get no extra reference.
+        /// Concurrent requests for one name share a single load. Each caller adds one reference, as
+        /// in RequestAssetBundleImmediate, and a new load requests the bundle's dependencies.
         /// </summary>
         public static void RequestAssetBundleAsync(string bundleName, Action<AssetBundle> callback)
         {
@@ -86,11 +86,19 @@ namespace Easy.Framework
             }
             else
             {
-                // Joins the pending load. The callback is added after the bookkeeping handler, so
-                // the bundle is already pooled when it runs.
+                // Joins the pending load. The handlers are added after the bookkeeping handler, so
+                // the bundle is already pooled when this caller's reference is counted.
                 if (abRequestDict.ContainsKey(bundleName))
                 {
                     var abRequest = abRequestDict[bundleName];
+                    abRequest.onComplete += (ab) =>
+                    {
+                        AssetBundleInfo joined = RequsetPool(bundleName);
+                        if (ab != null && joined != null)
+                        {
+                            joined.refer_num++;
+                        }
+                    };
                     abRequest.onComplete += callback;
                 }
                 else
@@ -100,9 +108,8 @@ namespace Easy.Framework
                     //如果异步调用时刷新只能加将对象存起来，加载完成后再调用
                     AssetBundleRequestAsync abRequest = new AssetBundleRequestAsync(bundleName);
                     abRequestDict.Add(bundleName, abRequest);
-                    abRequest.onComplete += callback;
-                    // Bookkeeping runs after the first caller's callback. Async loads do not
-                    // request dependencies.
+                    // Bookkeeping runs before the first caller's callback, so the bundle and its
+                    // dependencies are pooled when the callback runs.
                     abRequest.onComplete += (ab) =>
                     {
                         if (abRequestDict.ContainsKey(abRequest.bundleName))
@@ -118,8 +125,10 @@ namespace Easy.Framework
                             // Add throws if the same name was loaded synchronously while this load
                             // was pending.
                             bundleDict.Add(bundleName, abInfo);
+                            abInfo.LoadDep();
                         }
                     };
+                    abRequest.onComplete += callback;
                     abRequest.LoadAssetBundleAsync();
                 }
             }
