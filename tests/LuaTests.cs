@@ -107,17 +107,18 @@ function OnDestroy() _G.lastWindow = self end";
     }
 
     [Fact]
-    public void WrappedTypes_AreReachedThroughCS_WithTheirMethodsPropertiesAndErrors()
+    public void WrappedTypes_AndTheirSingletons_AreReachedThroughCS_WithTheirMethodsPropertiesAndErrors()
     {
         Directory.CreateDirectory(ResPathHelper.DLCPath);
         File.WriteAllText(ResPathHelper.URL("click"), "{\"click\": {\"type\": \"AudioClip\", \"length\": 2}}");
+        File.WriteAllText(ResPathHelper.URL("shader"), "{\"Hero\": {\"type\": \"Shader\", \"name\": \"Custom/Hero\"}}");
         var box = new GameObject("Target").AddComponent<BoxCollider>();
         box.transform.position = new Vector3(0, 0, 5);
         var env = LuaEnvManager.Instance.LuaEnv;
-        env.Global.Set("audio", AudioManager.Instance);
-        env.Global.Set("loader", SceneLoader.Instance);
         env.Global.Set("ray", new Ray(Vector3.zero, Vector3.forward));
         env.DoString(@"
+            audio = CS.Easy.Framework.AudioManager.Instance
+            loader = CS.Easy.Framework.SceneLoader.Instance
             audio.AudioVolume = 0.5
             audio.MusicState = false
             volume, musicState = audio.AudioVolume, audio.MusicState
@@ -127,7 +128,7 @@ function OnDestroy() _G.lastWindow = self end";
             hitOk, hitName = RH.Hit(ray, 100)
             hitName = hitName.transform.name
             missed = RH.Hit(ray, 2)
-            shaderName = CS.Easy.Framework.ShaderManager():GetShader('Unlit/Texture').name
+            bundleShader = CS.Easy.Framework.ShaderManager.Instance:GetShader('Custom/Hero')
             loader:LoadScene('S0', function() s1 = true end)
             loader:LoadABScene('nobundle', function() ab = true end)
             loader:LoadABSceneAsync('nobundle', function(p) end)
@@ -144,7 +145,8 @@ function OnDestroy() _G.lastWindow = self end";
         Assert.True(Get<bool>(g, "hitOk"));
         Assert.Equal("Target", Get<string>(g, "hitName"));
         Assert.False(Get<bool>(g, "missed"));
-        Assert.Equal("Unlit/Texture", Get<string>(g, "shaderName"));
+        Assert.Same(ShaderManager.Instance.GetShader("Custom/Hero"), Get<Shader>(g, "bundleShader"));
+        Assert.NotSame(Shader.Find("Custom/Hero"), Get<Shader>(g, "bundleShader"));
         Assert.True(Get<bool>(g, "ab"));
         string errs = Get<string>(g, "errors");
         Assert.Contains("invalid arguments to Easy.Framework.AudioManager.PlayAudio!", errs);

@@ -130,8 +130,8 @@ local function meta(name, methods, getters, setters, gindex, gnewindex)
     __tostring = function(o) return name end,
   }
 end
-local function class(statics, creator)
-  return setmetatable(statics, { __call = function(cls, ...) return creator(cls, ...) end })
+local function class(statics, creator, sindex)
+  return setmetatable(statics, { __call = function(cls, ...) return creator(cls, ...) end, __index = sindex })
 end
 local function namespace(import)
   local function ns(path)
@@ -248,7 +248,8 @@ return wrap, meta, class, namespace";
             lua.RawGetInteger(LuaRegistry.Index, classRef);
             PushFunctionTable(building.statics);
             PushFunction(building.creator);
-            Check(lua.PCall(2, 1, 0));
+            PushFunction(L => StaticIndex(L, type));
+            Check(lua.PCall(3, 1, 0));
             classes[type] = lua.Ref(LuaRegistry.Index);
         }
 
@@ -291,8 +292,20 @@ return wrap, meta, class, namespace";
         int GenericIndex(IntPtr L)
         {
             var obj = FastGetCSObj(L, 1);
+            return PushMember(L, obj?.GetType(), obj, BindingFlags.Instance);
+        }
+
+        /// <summary>A class table's members that its wrap does not register: the type's public static
+        /// fields and properties, base types included (such as MonoSingleton's Instance).</summary>
+        int StaticIndex(IntPtr L, Type type)
+        {
+            return PushMember(L, type, null, BindingFlags.Static | BindingFlags.FlattenHierarchy);
+        }
+
+        int PushMember(IntPtr L, Type type, object obj, BindingFlags flags)
+        {
             string key = LuaDLL.Lua.lua_tostring(L, 2);
-            var member = obj?.GetType().GetMember(key ?? string.Empty, BindingFlags.Public | BindingFlags.Instance).FirstOrDefault();
+            var member = type?.GetMember(key ?? string.Empty, BindingFlags.Public | flags).FirstOrDefault();
             if (member is PropertyInfo p && p.GetIndexParameters().Length == 0) Push(L, p.GetValue(obj));
             else if (member is FieldInfo f) Push(L, f.GetValue(obj));
             else lua.PushNil();
