@@ -70,7 +70,7 @@ public class MeshTool
                 }
                 
             }
-            // count totals each child's whole UV array and sizes newUV below.
+            // count totals the UVs of each vertex copy and sizes newUV below.
             count += AssignUV(smr, texUVs, texUVs2);
             Texture tex =  smr.sharedMaterial.mainTexture;
             if (tex != null)
@@ -201,44 +201,22 @@ public class MeshTool
     static int AssignUV(SkinnedMeshRenderer smr, List<Vector2[]> uvList,List<Vector2[]> skinUVList)
     {
         Vector2[] tex = smr.sharedMesh.uv;
-        // Vertices used by submesh 0 triangles go to uvList, and all other vertices go to
-        // skinUVList.
-        if (smr.sharedMesh.subMeshCount > 1)//如果是皮肤，则分开
+        int subMeshCount = smr.sharedMesh.subMeshCount;
+        // Every submesh's CombineInstance copies all of the mesh's vertices, so each copy gets the
+        // whole UV array: submesh 0's copy goes to uvList, the other submeshes' copies to
+        // skinUVList, one entry per renderer.
+        uvList.Add(tex);
+        if (subMeshCount > 1)//如果是皮肤，则分开
         {
-            List<Vector2> v2s = new List<Vector2>();
             List<Vector2> v3s = new List<Vector2>();
-            List<int> triangles = new List<int>();
-            smr.sharedMesh.GetTriangles(triangles, 0);
-            for (int i = 0; i < tex.Length; i++)
-			{
-                // List.Contains is a linear search, so this split costs vertices times triangle
-                // indices.
-                if (triangles.Contains(i))
-                {
-                    v2s.Add(tex[i]);
-                }
-                else
-                {
-                    v3s.Add(tex[i]);
-                }
-			 
-			}
-            if (v2s.Count > 0)
+            for (int i = 1; i < subMeshCount; i++)
             {
-                uvList.Add(v2s.ToArray());
+                v3s.AddRange(tex);
             }
-            if (v3s.Count > 0 )
-            {
-                skinUVList.Add(v3s.ToArray());
-            }
-          
+            skinUVList.Add(v3s.ToArray());
         }
-        else
-        {
-            uvList.Add(tex);
-        }
-        // Returns the full UV count even when the UVs were split into two lists.
-        return tex.Length;
+        // One UV for each vertex copy.
+        return tex.Length * subMeshCount;
     }
 
     static CombineInstance FlatMesh(List<CombineInstance> cis)

@@ -38,6 +38,7 @@ public class NetworkTests : World
         SocketUdpMgr.ReceiveCallback = null;
         TCPManager.NetworkReceiveCallback = null;
         TCPManager.NetworkErrorCallback = null;
+        TCPManager.NetworkStateCallback = null;
         UDPManager.NetworkReceiveCallback = null;
         base.Dispose();
         tcp.Stop();
@@ -151,7 +152,9 @@ public class NetworkTests : World
         int port = ((IPEndPoint)tcp.LocalEndpoint).Port;
         var results = new List<bool>();
         var received = new List<ReadPacket>();
+        var states = new List<ENetworkState>();
         TCPManager.NetworkReceiveCallback = received.Add;
+        TCPManager.NetworkStateCallback = states.Add;
         TCPManager.Instance.ToString();
         TCPManager.Connect("127.0.0.1", port, results.Add);
         var peer = AcceptPeer();
@@ -179,6 +182,7 @@ public class NetworkTests : World
         Assert.True(UnityHost.RunUntilReal(() => results.Count == 4, 5));
         Assert.False(results[3]);
         Assert.Equal((int)SocketError.ConnectionRefused, error);
+        Assert.Equal(new[] { ENetworkState.Connected, ENetworkState.Connected, ENetworkState.ConnectedError }, states);
     }
 
     [Fact]

@@ -78,6 +78,16 @@ public class StartTests : World
     }
 
     [Fact]
+    public void HigherServerResVersion_WithNothingToFetch_IsSaved()
+    {
+        ServeVersion(1, 3);
+        Launch(true);
+        Assert.True(UnityHost.RunUntilReal(HelloworldOpen));
+        SetStatic(typeof(VersionConfig), "_localVersionInfo", null);
+        Assert.Equal(3, VersionConfig.localVersionInfo.res_version);
+    }
+
+    [Fact]
     public void WrongMd5_WritesNothingAndChecksAgain()
     {
         server.Files["/game/Android/Res/p1.zip"] = LoopbackHttp.Zip(("patch.txt", "patched"));

@@ -66,10 +66,13 @@ public class ToolTests : World
         MeshTool.CombineSkinnedMesh(root);
         var combined = root.GetComponent<SkinnedMeshRenderer>();
         Assert.Equal(2, combined.sharedMesh.subMeshCount);
-        Assert.Equal(8, combined.sharedMesh.uv.Length);
+        Assert.Equal(combined.sharedMesh.vertices.Length, combined.sharedMesh.uv.Length);
+        Assert.Equal(12, combined.sharedMesh.uv.Length);
         Assert.Equal(new Vector2(0.5f, 1f), combined.sharedMesh.uv[3]);
         Assert.Equal(new Vector2(0.5f, 0f), combined.sharedMesh.uv[4]);
-        Assert.Equal(new Vector2(1f, 1f), combined.sharedMesh.uv[7]);
+        Assert.Equal(new Vector2(0.75f, 0.5f), combined.sharedMesh.uv[7]);
+        Assert.Equal(new Vector2(0f, 0f), combined.sharedMesh.uv[8]);
+        Assert.Equal(new Vector2(1f, 1f), combined.sharedMesh.uv[11]);
         Assert.Equal(2, combined.materials.Length);
         Assert.Equal(128, combined.materials[0].mainTexture.width);
         Assert.Equal("Skin_skin", combined.materials[1].name);

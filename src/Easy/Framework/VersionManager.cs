@@ -415,6 +415,11 @@ namespace Easy.Framework
         {
             if (unzipResArr.Length < 1)
             {
+                // Nothing to unpack: the server res version is stored all the same.
+                if (serverVersionInfo != null)
+                {
+                    VersionConfig.SaveResVersion(serverVersionInfo.res_version);
+                }
                 eVersionState = EVersionState.Complete;
                 return;
             }

@@ -28,11 +28,12 @@ namespace Easy.Network
 
 
         /// <summary>
-        /// Turns channel state into the connect result: Connected gives true, ConnectedError gives
-        /// false, and other states are ignored here.
+        /// Hands each state on to the state callback, and turns it into the connect result:
+        /// Connected gives true, ConnectedError gives false, and other states give no result.
         /// </summary>
         private void OnNetworkState(ENetworkState eNetworkState)
         {
+            this.networkStateCallback?.Invoke(eNetworkState);
             if (eNetworkState ==  ENetworkState.Connected)
             {
                 Log.Info("------------- NetworkClient.", networkProtocol.ToString(), "Connected");
