@@ -73,7 +73,7 @@ public class Log
             }
         }
 
-        Print("[Warning] " + result, ELogLevel.Print);
+        Print("[Print] " + result, ELogLevel.Print);
     }
     public static void Warning(params object[] content)
     {

@@ -72,17 +72,24 @@ public class MeshTool
             }
             // count totals the UVs of each vertex copy and sizes newUV below.
             count += AssignUV(smr, texUVs, texUVs2);
+            // rects[i] is used for texUVs[i] and rects2[i] for texUVs2[i], so every UV set gets a
+            // texture: a material with no main texture renders white, and so does its packed
+            // stand-in.
             Texture tex =  smr.sharedMaterial.mainTexture;
+            if (tex == null)
+            {
+                tex = Texture2D.whiteTexture;
+            }
             if (tex != null)
             {
-                // rects[i] is used for texUVs[i], so texture order has to follow UV-set order.
                 textures.Add(tex as Texture2D);
                 w += tex.width;
                 h += tex.height;
             }
-            if (smr.sharedMaterials.Length > 1 && smr.sharedMaterials[1].mainTexture != null)
+            if (smr.sharedMesh.subMeshCount > 1)
             {
-                textures2.Add(smr.sharedMaterials[1].mainTexture as Texture2D);
+                Texture tex2 = smr.sharedMaterials.Length > 1 ? smr.sharedMaterials[1].mainTexture : null;
+                textures2.Add(tex2 != null ? tex2 as Texture2D : Texture2D.whiteTexture);
             }
         }
         //将Mesh信息整合

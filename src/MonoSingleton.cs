@@ -71,8 +71,11 @@ public class MonoSingleton<T> : MonoBehaviour where T : Component
     protected virtual void OnDestroy()
     {
         RemoveListeners();
-        // Clears the instance even when the destroyed object is not the current one.
-        MonoSingleton<T>._Instance = null;
+        // Clears the instance only when the destroyed object is the current one.
+        if (MonoSingleton<T>._Instance == this as T)
+        {
+            MonoSingleton<T>._Instance = null;
+        }
     }
 
     protected virtual void AddListeners()

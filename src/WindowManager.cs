@@ -68,6 +68,7 @@ public class WindowManager : Singleton<WindowManager>, IWindowManager
     public UGUIBaseHolder OpenWindow(string name, EWindowLayerType layer, EWindowProgramType programType,
         params object[] paramArray)
     {
+        GameObject root = null;
         try
         {
             // A cached holder is reopened in place instead of reloaded; its layer is not changed
@@ -89,7 +90,7 @@ public class WindowManager : Singleton<WindowManager>, IWindowManager
                 }
             }
 
-            var root = Easy.Framework.Res.CreateObj(name, GetLayerWindow(layer));
+            root = Easy.Framework.Res.CreateObj(name, GetLayerWindow(layer));
             if (root == null)
             {
                 Log.Info("load ui error! name:" + name);
@@ -129,6 +130,11 @@ public class WindowManager : Singleton<WindowManager>, IWindowManager
         {
             Log.Info("OpenWindow Error! name:", name);
             Log.Error(ex);
+            // The window that failed to open is not cached, so it is not left in the scene.
+            if (root != null)
+            {
+                GameObject.Destroy(root);
+            }
         }
 
         return null;
@@ -348,8 +354,9 @@ public class WindowManager : Singleton<WindowManager>, IWindowManager
     /// </summary>
     private void LoadUIRoot()
     {
-        // A leftover root from an earlier session is replaced so that only one UI root exists.
-        var oldRoot = GameObject.Find(uiRootName);
+        // A leftover root from an earlier session, renamed as below, is replaced so that only one
+        // UI root exists.
+        var oldRoot = GameObject.Find("[" + uiRootName + "]");
         if (oldRoot != null)
         {
             GameObject.Destroy(oldRoot);
@@ -364,7 +371,7 @@ public class WindowManager : Singleton<WindowManager>, IWindowManager
 
         uguiRoot = rootGo.transform;
         // The instance is renamed, so later GameObject.Find calls for "UGUIRoot" no longer match
-        // it.
+        // it; the next LoadUIRoot looks for this name.
         uguiRoot.name = "[UGUIRoot]";
         MonoBehaviour.DontDestroyOnLoad(uguiRoot.gameObject);
         // Raised off the origin, which may keep the UI cameras away from world content.

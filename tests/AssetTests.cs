@@ -40,6 +40,7 @@ public class AssetTests : World
         Assert.IsType<GameObject>(Res.Load("hero"));
         Assert.Equal("HelloworldWindow", Res.LoadObj("HelloworldWindow").name);
         Assert.Null(Res.LoadAB(""));
+        Assert.Null(Res.LoadBytes("missing.lua"));
         var go = Res.CreateObj("hero", new GameObject("parent").transform);
         Assert.Equal("parent", go.transform.parent.name);
         Assert.NotNull(go.GetComponent<MeshRenderer>());
@@ -98,6 +99,14 @@ public class AssetTests : World
         Assert.True(got[0] == null);
         Assert.Equal(1, Pooled("steel").refer_num);
         Assert.Equal(2, Pooled("palette").refer_num);
+        var late = new List<AssetBundle>();
+        FAssetBundlePool.RequestAssetBundleAsync("hero", late.Add);
+        FAssetBundlePool.RequestAssetBundleAsync("hero", late.Add);
+        Assert.NotNull(FAssetBundlePool.RequestAssetBundleImmediate("hero"));
+        UnityHost.Frame();
+        Assert.Equal(2, late.Count);
+        Assert.Equal(3, Pooled("hero").refer_num);
+        Assert.Equal(2, Pooled("steel").refer_num);
         FAssetBundlePool.CachingAssetBundle("sword");
         Assert.True(sword == null);
         Assert.NotNull(Pooled("sword"));
@@ -226,7 +235,7 @@ public class AssetTests : World
         var fx = new Speaker().PlayEffectEx("fx", parent, 0.5f, 5);
         Assert.Same(parent, fx.transform.parent);
         Assert.Equal(new Vector3(4, 0, 0), fx.transform.position);
-        Assert.Equal(Vector3.one * 2, fx.transform.localScale);
+        Assert.Equal(Vector3.one * 2, fx.transform.lossyScale);
         Assert.Equal(5, fx.transform.Find("sparks").gameObject.layer);
         Assert.All(fx.GetComponentsInChildren<ParticleSystem>(), p => Assert.True(p.isPlaying));
         var lasting = FEasyEffect.PlayEffect("fx", new Vector3(0, 1, 0), 0);

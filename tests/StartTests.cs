@@ -46,6 +46,11 @@ public class StartTests : World
     public void Launcher_AppliesConfig_UnzipsResOnFirstRun_AndOpensHelloworld()
     {
         Launch(false, ", \"open_log_warning\": 0, \"open_log_info\": 0");
+        string zip = Path.Combine(Streaming, "Res.zip");
+        File.Move(zip, zip + ".away");
+        UnityHost.RunUntilReal(() => false, 0.3);
+        Assert.False(HelloworldOpen());
+        File.Move(zip + ".away", zip);
         Assert.True(UnityHost.RunUntilReal(HelloworldOpen));
         Assert.False(Log.IsLogWarning);
         Assert.False(Log.IsLogInfo);

@@ -80,6 +80,12 @@ public class ToolTests : World
         Assert.Same(root, combined.rootBone);
         UnityHost.Frame();
         Assert.True(body == null);
+        var plain = new GameObject("Plain").transform;
+        Part(plain, "Cape", 2, (Texture2D)null);
+        MeshTool.CombineSkinnedMesh(plain);
+        var cape = plain.GetComponent<SkinnedMeshRenderer>();
+        Assert.Equal(new Vector2(1f, 1f), cape.sharedMesh.uv[7]);
+        Assert.Equal(Color.white, ((Texture2D)cape.materials[1].mainTexture).GetPixel(0, 0));
         Assert.Equal(new[] { 2, 512, 1024, 1024 }, new[] { MeshTool.Get2Pow(0), MeshTool.Get2Pow(300), MeshTool.Get2Pow(512), MeshTool.Get2Pow(5000) });
     }
 

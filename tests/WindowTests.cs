@@ -183,7 +183,7 @@ public class WindowTests : World
         Log.Info("i");
         Log.Error("e");
         Log.Print("p");
-        Assert.Equal(new[] { "Error:[Error] e   ", "Log:<color=#00FFFF>[Warning] p   </color>" }, logs);
+        Assert.Equal(new[] { "Error:[Error] e   ", "Log:<color=#00FFFF>[Print] p   </color>" }, logs);
         Log.OpenReporter();
         var other = new GameObject("SceneObject");
         SceneManager.LoadScene("Next");

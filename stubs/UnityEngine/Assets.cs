@@ -238,6 +238,10 @@ namespace UnityEngine
 
         static int Pow2(int n) { int p = 1; while (p < n) p *= 2; return p; }
 
+        static Texture2D white;
+        /// <summary>A 4x4 white texture.</summary>
+        public static Texture2D whiteTexture { get { return white ?? (white = new Texture2D(4, 4)); } }
+
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)

@@ -19,7 +19,8 @@ namespace Easy.Framework
             }
 
             var tempCount = points.Length;
-            float[] tempPoints = new float[tempCount];
+            // A copy of the points, so a single point is its own value.
+            float[] tempPoints = (float[])points.Clone();
             for (var r = 1; r < tempCount; r++)
             {
                 for (var i = 0; i < tempCount - r; i++)
@@ -52,7 +53,7 @@ namespace Easy.Framework
             }
 
             var tempCount = points.Length;
-            var tempPoints = new Vector2[tempCount];
+            var tempPoints = (Vector2[])points.Clone();
             for (var r = 1; r < tempCount; r++)
             {
                 for (var i = 0; i < tempCount - r; i++)
@@ -84,7 +85,7 @@ namespace Easy.Framework
             }
 
             var tempCount = points.Length;
-            var tempPoints = new Vector3[tempCount];
+            var tempPoints = (Vector3[])points.Clone();
             for (var r = 1; r < tempCount; r++)
             {
                 for (var i = 0; i < tempCount - r; i++)

@@ -18,14 +18,14 @@ namespace Easy.Framework
 
         public static GameObject PlayEffectEx<T>(this T t, string name, Transform parent, float destroyTime) where T : IEasyEffect
         {
-            // Uses localScale but world position and rotation, so scale matches only when the
-            // parent is not nested under a scaled transform.
-            return PlayEffectEx<T>(t, name, parent.position, parent.rotation, parent.localScale, parent, destroyTime, 0);
+            // World position and rotation of the parent; the local scale of one takes the parent's
+            // scale.
+            return PlayEffectEx<T>(t, name, parent.position, parent.rotation, Vector3.one, parent, destroyTime, 0);
         }
 
         public static GameObject PlayEffectEx<T>(this T t, string name, Transform parent, float destroyTime, int layer) where T : IEasyEffect
         {
-            return PlayEffectEx<T>(t, name, parent.position, parent.rotation, parent.localScale, parent, destroyTime, layer);
+            return PlayEffectEx<T>(t, name, parent.position, parent.rotation, Vector3.one, parent, destroyTime, layer);
         }
 
         /// <summary>
@@ -52,12 +52,12 @@ namespace Easy.Framework
 
         public static GameObject PlayEffect(string name, Transform parent, float destroyTime)
         {
-            return PlayEffect(name, parent.position, parent.rotation, parent.localScale, parent, destroyTime, 0);
+            return PlayEffect(name, parent.position, parent.rotation, Vector3.one, parent, destroyTime, 0);
         }
 
         public static GameObject PlayEffect(string name, Transform parent, float destroyTime, int layer)
         {
-            return PlayEffect(name, parent.position, parent.rotation, parent.localScale, parent, destroyTime, layer);
+            return PlayEffect(name, parent.position, parent.rotation, Vector3.one, parent, destroyTime, layer);
         }
 
         public static GameObject PlayEffect(string name, Vector3 position, Quaternion rotation, Vector3 localScale, Transform parent, float destroyTime, int layer)

@@ -53,7 +53,8 @@ namespace Easy.Framework
                 return info.assetBundle;
             }
             // On a cache hit dependencies are not counted again. A new load adds one reference to
-            // each dependency even when the bundle itself fails to load.
+            // each dependency, released with the bundle's entry; a bundle that fails to load adds
+            // none.
             AssetBundleRequest abRequest = new AssetBundleRequest(bundleName);
             AssetBundle ab = abRequest.LoadAssetBundle();
             if (ab != null)
@@ -63,8 +64,8 @@ namespace Easy.Framework
                 abInfo.assetBundle = ab;
                 abInfo.refer_num++;
                 bundleDict.Add(bundleName, abInfo);
+                abRequest.LoadDependencies();
             }
-            abRequest.LoadDependencies();
             return ab;
         }
 
@@ -116,14 +117,19 @@ namespace Easy.Framework
                         {
                             abRequestDict.Remove(abRequest.bundleName);
                         }
-                        if (ab != null)
+                        // A bundle loaded synchronously while this load was pending is already
+                        // pooled with its dependencies; this caller's reference is counted there.
+                        AssetBundleInfo pooled = RequsetPool(bundleName);
+                        if (ab != null && pooled != null)
+                        {
+                            pooled.refer_num++;
+                        }
+                        else if (ab != null)
                         {
                             AssetBundleInfo abInfo = new AssetBundleInfo();
                             abInfo.fileName = bundleName;
                             abInfo.assetBundle = ab;
                             abInfo.refer_num++;
-                            // Add throws if the same name was loaded synchronously while this load
-                            // was pending.
                             bundleDict.Add(bundleName, abInfo);
                             abInfo.LoadDep();
                         }

@@ -150,14 +150,15 @@ namespace Easy.Framework
         /// <param name="destinationPath"></param>
         public static void CopyDirectory(string sourcePath, string destinationPath,Action<string,float> callback)
         {
-            // Progress is final over the number of top-level files in sourcePath: 2 of 4 gives
-            // 0.5.
-            var files = GetFiles(sourcePath);
+            // Progress is final over the number of files in sourcePath, subfolders included: 2 of
+            // 4 gives 0.5.
+            var files = new List<string>();
+            GetAllFiles(sourcePath, files);
             var final = 0;
             CopyDirectory(sourcePath, destinationPath, (file) =>
             {
                 final += 1;
-                callback?.Invoke(file, final * 1f / files.Length);
+                callback?.Invoke(file, final * 1f / files.Count);
             });
 
         }

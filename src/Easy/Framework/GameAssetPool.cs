@@ -152,6 +152,8 @@ namespace Easy.Framework
                     GameObject go = goList[i];
                     if (go == null)
                     {
+                        // Destroyed without DestroyGameObject, so its bundle entry goes too.
+                        bundleNameDict.Remove(go);
                         goList.RemoveAt(i);
                         // Step back so the element that shifted into index i is checked too.
                         i--;

@@ -126,11 +126,11 @@ namespace Easy.Framework
         /// 获取二进制数据
         /// </summary>
         /// <param name="path">名称带后缀</param>
-        /// <returns></returns>
+        /// <returns>null when there is no such resource</returns>
         public static byte[] LoadBytes(string path)
         {
             TextAsset asset = Resources.Load(path, typeof(TextAsset)) as TextAsset;
-            return asset.bytes;
+            return asset != null ? asset.bytes : null;
         }
 
         #endregion

@@ -43,7 +43,8 @@ namespace Easy.Framework
         {
             if (textureDict.ContainsKey(textureName))
             {
-                // Capturing under an existing name replaces the stored texture.
+                // Capturing under an existing name replaces and destroys the stored texture.
+                Object.Destroy(textureDict[textureName]);
                 textureDict[textureName] = texture2D;
             }
             else

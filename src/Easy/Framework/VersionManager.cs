@@ -192,6 +192,8 @@ namespace Easy.Framework
              }, (error) =>
              {
                  Log.Print("---------------- 复制失败!");
+                 // The copy is tried again from the next frame.
+                 eVersionState = EVersionState.StartCopyRes;
              });
         }
 

@@ -112,8 +112,9 @@ namespace Easy.Framework
             // Size is declared up front, and the stream checks it against the bytes written when
             // the entry is closed.
             entry.Size = fi.Length;
-            FileStream fw = File.Create(toPath);
-            ZipOutputStream zipStream = new ZipOutputStream(fw);
+            // Both streams are also disposed when an exception leaves this method.
+            using FileStream fw = File.Create(toPath);
+            using ZipOutputStream zipStream = new ZipOutputStream(fw);
             zipStream.PutNextEntry(entry);
             byte[] buff = new byte[4096];
             using (FileStream streamReader = File.OpenRead(formPath))
@@ -139,8 +140,9 @@ namespace Easy.Framework
         public static void CreateZipFile(string zipName, string folderName, List<string> containNames, Action<string> progressAction = null)
         {
             // zipName is overwritten. Entries keep their folder structure relative to folderName.
-            FileStream fi = File.Create(zipName);
-            ZipOutputStream zipStream = new ZipOutputStream(fi);
+            // Both streams are also disposed when an exception leaves this method.
+            using FileStream fi = File.Create(zipName);
+            using ZipOutputStream zipStream = new ZipOutputStream(fi);
             // Compression level 5 on the 0 to 9 scale.
             zipStream.SetLevel(5);
             // Example: folderName "out" and file "out/ui/a.ab" give "/ui/a.ab". CleanName drops

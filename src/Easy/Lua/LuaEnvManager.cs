@@ -35,12 +35,8 @@ namespace Easy.Lua
         /// </summary>
         public LuaTable RunLuaScriptOnNewTable(string name)
         {
-            byte[] bytes;
-            try
-            {
-                bytes = Easy.Framework.Res.LoadBytes(name + ".lua");
-            }
-            catch (Exception)
+            byte[] bytes = Easy.Framework.Res.LoadBytes(name + ".lua");
+            if (bytes == null)
             {
                 Debug.LogError("LuaEnvManager - script not found: " + name + ".lua");
                 return null;
