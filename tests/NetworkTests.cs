@@ -112,6 +112,11 @@ public class NetworkTests : World
         SocketMgr.Disconnect();
         Assert.Equal(ESocketStateType.Disconnected, SocketMgr.GetSocketStateType());
         Assert.Equal(1, changes);
+
+        SocketMgr.Connect("127.0.0.1", port);
+        AcceptPeer().Close();
+        Assert.True(UnityHost.RunUntilReal(() => changes == 4, 5));
+        Assert.Equal(ESocketStateType.Disconnected, SocketMgr.GetSocketStateType());
     }
 
     [Fact]
@@ -172,9 +177,11 @@ public class NetworkTests : World
         Assert.Equal(new[] { true, true }, results);
         TCPManager.Disconnect();
         TCPManager.Connect("127.0.0.1", port, results.Add);
-        AcceptPeer();
+        var closing = AcceptPeer();
         Assert.True(UnityHost.RunUntilReal(() => results.Count == 3, 5));
         Assert.True(results[2]);
+        closing.Close();
+        Assert.True(UnityHost.RunUntilReal(() => states.Count == 3, 5));
 
         int error = 0;
         TCPManager.NetworkErrorCallback = e => error = e;
@@ -182,7 +189,39 @@ public class NetworkTests : World
         Assert.True(UnityHost.RunUntilReal(() => results.Count == 4, 5));
         Assert.False(results[3]);
         Assert.Equal((int)SocketError.ConnectionRefused, error);
-        Assert.Equal(new[] { ENetworkState.Connected, ENetworkState.Connected, ENetworkState.ConnectedError }, states);
+        Assert.Equal(new[] { ENetworkState.Connected, ENetworkState.Connected, ENetworkState.Disconnected, ENetworkState.ConnectedError }, states);
+    }
+
+    [Fact]
+    public void Sockets_ReachAHostThatResolvesToIPv6()
+    {
+        var listener = new TcpListener(IPAddress.IPv6Loopback, 0);
+        listener.Start();
+        peers.Add(listener.Server);
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        var results = new List<bool>();
+        TCPManager.Instance.ToString();
+        UDPManager.Instance.ToString();
+        SocketMgr.Connect("::1", port);
+        TCPManager.Connect("::1", port, results.Add);
+        Assert.True(UnityHost.RunUntilReal(() => SocketMgr.GetSocketStateType() == ESocketStateType.Connected && results.Count == 1, 5));
+        Assert.True(results[0]);
+
+        var server = new UdpClient(new IPEndPoint(IPAddress.IPv6Loopback, 0));
+        peers.Add(server);
+        SocketUdpMgr.Connect("::1", ((IPEndPoint)server.Client.LocalEndPoint).Port);
+        UDPManager.Connect("::1", ((IPEndPoint)server.Client.LocalEndPoint).Port);
+        SocketUdpMgr.SendMessage(new WritePacket(1, 1, 3, 0, 0, 0, Encoding.UTF8.GetBytes("old")));
+        UDPManager.Send(new WritePacket(1, 1, 3, 0, 0, 0, Encoding.UTF8.GetBytes("new")));
+        var bodies = new List<string>();
+        for (int i = 0; i < 2; i++)
+        {
+            var receive = server.ReceiveAsync();
+            Assert.True(UnityHost.RunUntilReal(() => receive.IsCompleted, 5));
+            bodies.Add(Body(new SReadPacket(receive.Result.Buffer)));
+        }
+        Assert.Equal(new[] { "new", "old" }, bodies.OrderBy(b => b));
+        UDPManager.Disconnect();
     }
 
     [Fact]

@@ -25,6 +25,11 @@ namespace Easy.Framework
         protected List<int> _blockMesgIds = new List<int>();
         
         protected List<byte> _receiveCache = new List<byte>();
+        /// <summary>
+        /// Guards the queues and the receive cache, which the socket thread fills while the frame
+        /// coroutine drains them and Disconnect clears them.
+        /// </summary>
+        protected readonly object queueLock = new object();
         
         public int receiveLimit = 9999;
 
@@ -89,15 +94,17 @@ namespace Easy.Framework
         /// </summary>
         protected void ReciveAsyn()
         {
+            // A receive belongs to the socket it started on, which a later Connect may replace.
+            Socket receiving = socket;
             try
             {
-                socket.BeginReceive(data, 0, data.Length, SocketFlags.None, (asyncResult =>
+                receiving.BeginReceive(data, 0, data.Length, SocketFlags.None, (asyncResult =>
                 {
                     //接收完毕，完成数据接收
                     int length;
                     try
                     {
-                        length = socket.EndReceive(asyncResult);
+                        length = receiving.EndReceive(asyncResult);
                     }
                     catch (Exception e)
                     {
@@ -105,59 +112,71 @@ namespace Easy.Framework
                         Log.Print("ReciveAsyn: " + e.Message);
                         return;
                     }
-                    // Zero bytes on TCP means the peer closed the connection: receiving ends.
+                    // Zero bytes on TCP means the peer closed the connection: receiving ends and,
+                    // unless Disconnect already ran or a new socket replaced this one, the socket is
+                    // disconnected.
                     if (length == 0 && protocolType == ProtocolType.Tcp)
                     {
+                        lock (queueLock)
+                        {
+                            if (receiving == socket && eSocketStateType == ESocketStateType.Connected)
+                            {
+                                Disconnect();
+                            }
+                        }
                         return;
                     }
                     byte[] CopyData = new byte[length];
                     Array.Copy(data, 0, CopyData, 0, length);
                     
-                    _receiveCache.AddRange(CopyData);
-                    while (true)
+                    lock (queueLock)
                     {
-                        //提取包体长度
-                        if (_receiveCache.Count < 28)
+                        _receiveCache.AddRange(CopyData);
+                        while (true)
                         {
-                            break;
-                        }
-                        var bodyLengthData = _receiveCache.GetRange(2, 4).ToArray();
-                        int bodyLength = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(bodyLengthData, 0));
-                        
-                        //包长度至少要包含长度字段本身
-                        if (bodyLength < 6)
-                        {
-                            Log.Print("ReciveAsyn: invalid packet length " + bodyLength);
-                            _receiveCache.Clear();
-                            break;
-                        }
-                        
-                        //查看是否拥有一个完整的数据包
-                        if (_receiveCache.Count < bodyLength)
-                        {
-                            break;
-                        }
-
-                        try
-                        {
-                            //将拥有的完整的数据包从缓存区里面读取出来
-                            var msg = _receiveCache.GetRange(0, bodyLength).ToArray();
-                            SReadPacket mesgPack = new SReadPacket(msg);
-                        
-                            if(_blockMesgIds.Contains(mesgPack.MsgId))
-                                receiveBlockQueue.Enqueue(mesgPack);
-                            else
+                            //提取包体长度
+                            if (_receiveCache.Count < 28)
                             {
-                                receiveQueue.Enqueue(mesgPack);
-                                if (receiveQueue.Count > receiveLimit)
-                                    receiveQueue.Dequeue();
+                                break;
                             }
+                            var bodyLengthData = _receiveCache.GetRange(2, 4).ToArray();
+                            int bodyLength = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(bodyLengthData, 0));
+                        
+                            //包长度至少要包含长度字段本身
+                            if (bodyLength < 6)
+                            {
+                                Log.Print("ReciveAsyn: invalid packet length " + bodyLength);
+                                _receiveCache.Clear();
+                                break;
+                            }
+                        
+                            //查看是否拥有一个完整的数据包
+                            if (_receiveCache.Count < bodyLength)
+                            {
+                                break;
+                            }
+
+                            try
+                            {
+                                //将拥有的完整的数据包从缓存区里面读取出来
+                                var msg = _receiveCache.GetRange(0, bodyLength).ToArray();
+                                SReadPacket mesgPack = new SReadPacket(msg);
+                        
+                                if(_blockMesgIds.Contains(mesgPack.MsgId))
+                                    receiveBlockQueue.Enqueue(mesgPack);
+                                else
+                                {
+                                    receiveQueue.Enqueue(mesgPack);
+                                    if (receiveQueue.Count > receiveLimit)
+                                        receiveQueue.Dequeue();
+                                }
+                            }
+                            catch (Exception e)
+                            {
+                                Log.Print(e);
+                            }
+                            _receiveCache.RemoveRange(0, bodyLength);
                         }
-                        catch (Exception e)
-                        {
-                            Log.Print(e);
-                        }
-                        _receiveCache.RemoveRange(0, bodyLength);
                     }
                     ReciveAsyn();
                 }), null);
@@ -177,44 +196,50 @@ namespace Easy.Framework
 
         protected virtual void SendHandlerThread()
         {
-            if (eSocketStateType == ESocketStateType.Disconnected || eSocketStateType == ESocketStateType.Dispose)
+            lock (queueLock)
             {
-                if (sendQueue.Count > 0)
-                    sendQueue.Clear();
-                return;
-            }
-            if(sendQueue.Count > 0)
-            {
-                WritePacket tempMessage = sendQueue.Dequeue();
-                try
+                if (eSocketStateType == ESocketStateType.Disconnected || eSocketStateType == ESocketStateType.Dispose)
                 {
-                    if(protocolType == ProtocolType.Tcp)
-                        socket.Send(tempMessage.PacketBytes);
-                    else
-                        socket.SendTo(tempMessage.PacketBytes, remoteIp);
+                    if (sendQueue.Count > 0)
+                        sendQueue.Clear();
+                    return;
                 }
-                catch(Exception e)
+                if(sendQueue.Count > 0)
                 {
-                    Log.Print("Socket SendHandlerThread is error..." + e);
-                    eSocketStateType = ESocketStateType.SendHandlerError;
+                    WritePacket tempMessage = sendQueue.Dequeue();
+                    try
+                    {
+                        if(protocolType == ProtocolType.Tcp)
+                            socket.Send(tempMessage.PacketBytes);
+                        else
+                            socket.SendTo(tempMessage.PacketBytes, remoteIp);
+                    }
+                    catch(Exception e)
+                    {
+                        Log.Print("Socket SendHandlerThread is error..." + e);
+                        eSocketStateType = ESocketStateType.SendHandlerError;
+                    }
                 }
             }
         }
 
         protected virtual void ReceiveHandlerThread()
         {
-            //处理主线程接收消息
-            while(receiveQueue.Count > 0)
+            lock (queueLock)
             {
-                SReadPacket tempMessage = receiveQueue.Dequeue();
-                if (receiveCallback != null)
-                    receiveCallback(tempMessage);
-            }
-            if(receiveBlockQueue.Count > 0 && !socketBlocking)
-            {
-                SReadPacket tempMessage = receiveBlockQueue.Dequeue();
-                if (receiveCallback != null)
-                    receiveCallback(tempMessage);
+                //处理主线程接收消息
+                while(receiveQueue.Count > 0)
+                {
+                    SReadPacket tempMessage = receiveQueue.Dequeue();
+                    if (receiveCallback != null)
+                        receiveCallback(tempMessage);
+                }
+                if(receiveBlockQueue.Count > 0 && !socketBlocking)
+                {
+                    SReadPacket tempMessage = receiveBlockQueue.Dequeue();
+                    if (receiveCallback != null)
+                        receiveCallback(tempMessage);
+                }
             }
         }
 
@@ -232,7 +257,10 @@ namespace Easy.Framework
         /// <param name="packet"></param>
         public void SendMessage(WritePacket packet)
         {
-            sendQueue.Enqueue(packet);
+            lock (queueLock)
+            {
+                sendQueue.Enqueue(packet);
+            }
         }
 
         /// <summary>
@@ -240,28 +268,33 @@ namespace Easy.Framework
         /// </summary>
         public void Disconnect(bool isDispose = false)
         {
-            if (socket != null)
+            // Locked, so a receive that sees the peer close waits and then finds the state set.
+            lock (queueLock)
             {
-                try
+                if (socket != null)
                 {
-                    if (socket != null && socket.Connected)
+                    try
                     {
-                        socket.Shutdown(SocketShutdown.Both);
+                        // A socket that is no longer connected is closed all the same.
+                        if (socket != null && socket.Connected)
+                        {
+                            socket.Shutdown(SocketShutdown.Both);
+                        }
                         socket.Close();
                     }
+                    catch(Exception e)
+                    {
+                        Log.Print("Socket: 断开连接错误..." + e);
+                    }
                 }
-                catch(Exception e)
-                {
-                    Log.Print("Socket: 断开连接错误..." + e);
-                }
-            }
 
-            if (isDispose)
-                eSocketStateType = ESocketStateType.Dispose;
-            else
-                eSocketStateType = ESocketStateType.Disconnected;
+                if (isDispose)
+                    eSocketStateType = ESocketStateType.Dispose;
+                else
+                    eSocketStateType = ESocketStateType.Disconnected;
             
-            Clear();
+                Clear();
+            }
         }
 
         public ESocketStateType GetSocketState()
@@ -271,10 +304,13 @@ namespace Easy.Framework
 
         protected void Clear()
         {
-            _receiveCache.Clear();
-            sendQueue.Clear();
-            receiveQueue.Clear();
-            receiveBlockQueue.Clear();
+            lock (queueLock)
+            {
+                _receiveCache.Clear();
+                sendQueue.Clear();
+                receiveQueue.Clear();
+                receiveBlockQueue.Clear();
+            }
         }
 
         public void Dispose()

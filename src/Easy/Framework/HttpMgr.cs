@@ -268,7 +268,13 @@ namespace Easy.Framework
                 head.timeout = timeout;
                 yield return head.SendWebRequest();
                 
-                totalLength = long.Parse(head.GetResponseHeader("Content-Length"));
+                // A failed request or a missing length fails the download.
+                if (head.isHttpError || head.isNetworkError || !long.TryParse(head.GetResponseHeader("Content-Length"), out totalLength))
+                {
+                    failedAction?.Invoke(head.error ?? "no Content-Length");
+                    yield break;
+                }
+                totalLengthAction?.Invoke(totalLength);
             }
             
             using (FileStream fs = new FileStream(file, FileMode.Append, FileAccess.Write))
@@ -283,8 +289,11 @@ namespace Easy.Framework
                     request.SendWebRequest();
                     
                     long index = 0;
-                    while (!request.isDone)
+                    // The bytes that arrived with the last frame are written after isDone too.
+                    bool isDone = false;
+                    while (!isDone)
                     {
+                        isDone = request.isDone;
                         var data = request.downloadHandler.data;
                         if (data != null)
                         {
@@ -297,9 +306,12 @@ namespace Easy.Framework
                         yield return null;
                     }
 
-                    if (request.isHttpError || request.isNetworkError)
+                    string error = request.isHttpError || request.isNetworkError ? request.error : null;
+                    request.Dispose();
+                    if (error != null)
                     {
-                        failedAction?.Invoke(request.error);
+                        failedAction?.Invoke(error);
+                        yield break;
                     }
                 }
             }
@@ -364,6 +376,7 @@ namespace Easy.Framework
             {
                 succeedAction?.Invoke(request.downloadHandler.text);
             }
+            request.Dispose();
         }
         
         /// <summary>

@@ -44,7 +44,7 @@ namespace Easy.Framework
             }
             
             remoteIp = new IPEndPoint(addresses[0], port);
-            socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            socket = new Socket(remoteIp.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             try
             {
                 Log.Print("Socket: Begin connect to server: ip:" + ip + " port:" + port);

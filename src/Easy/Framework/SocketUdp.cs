@@ -44,7 +44,7 @@ namespace Easy.Framework
             remoteIp = new IPEndPoint(addresses[0], port);
             try
             {
-                socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                socket = new Socket(remoteIp.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
                         
                 eSocketStateType = ESocketStateType.Connected;
                 

@@ -10,11 +10,7 @@ namespace Easy.Network
         Connected = 2,
         ConnectedError = 3,
         SendError = 4,
-        /// <summary>
-        /// RecvError shares the value 4 with SendError, so the two compare equal and cannot be told
-        /// apart once stored.
-        /// </summary>
-        RecvError = 4,
+        RecvError = 5,
         Dispose = 9,
     }
 

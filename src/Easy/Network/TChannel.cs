@@ -31,7 +31,7 @@ namespace Easy.Network
 
         public TChannel(IPEndPoint ipEndPoint) 
         {
-            this.socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            this.socket = new Socket(ipEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             // Turns off Nagle batching so small packets go out at once.
             this.socket.NoDelay = true;
             this.innArgs.Completed += OnComplete;
@@ -201,10 +201,11 @@ namespace Easy.Network
                 this.NetworkState = ENetworkState.SendError;
                 return;
             }
-            // Success with zero bytes means the peer closed the stream; no further receive is
-            // started.
+            // Success with zero bytes means the peer closed the stream: the channel is
+            // disconnected and no further receive is started.
             if (e.BytesTransferred == 0)
             {
+                this.NetworkState = ENetworkState.Disconnected;
                 return;
             }
             recvBuffer.LastIndex += e.BytesTransferred;

@@ -28,7 +28,7 @@ namespace Easy.Network
         {
             try
             {
-                socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                socket = new Socket(RemoteAddress.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
                 socket.Connect(RemoteAddress);
                 NetworkState = ENetworkState.Connected;
                 Start();
