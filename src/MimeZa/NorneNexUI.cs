@@ -41,6 +41,11 @@ namespace MimeZa
             IsPlaying = false;
         }
 
+        private void OnDestroy()
+        {
+            Destroy(renderTexture);
+        }
+
         public void Show(string path, string name, string gameUrl)
         {
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -55,6 +56,7 @@ namespace MimeZa
                 // failed download adds no entry, so that program is not offered.
                 imageDict[data.app_id] = image;
             }
+            www.Dispose();
         }
 
         WechatDataList GetDataList(string key)
@@ -72,10 +74,11 @@ namespace MimeZa
         bool TodayIsShowed(string appId)
         {
             // The last jump date is stored under the bare app_id. With no entry, DateTime.MinValue
-            // is used, which never equals today. The date is written and parsed with the current
-            // culture's short date format.
-            string time = PlayerPrefs.GetString(appId, DateTime.MinValue.ToShortDateString());
-            DateTime dateTime = DateTime.Parse(time);
+            // is used, which never equals today. The date is written and parsed in the invariant
+            // culture, so a change of device language or region reads the same day; a date that
+            // does not parse counts as no entry.
+            string time = PlayerPrefs.GetString(appId, DateTime.MinValue.ToString("d", CultureInfo.InvariantCulture));
+            DateTime.TryParse(time, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime dateTime);
             DateTime date = dateTime.Date;
             if (date.Equals(DateTime.Now.Date))
             {
@@ -128,7 +131,7 @@ namespace MimeZa
 
                 // The date is saved and the icon dropped before the jump, so the program is not
                 // offered again today even if the player never returns.
-                UnityEngine.PlayerPrefs.SetString(currentShowKey, DateTime.Now.ToShortDateString());
+                UnityEngine.PlayerPrefs.SetString(currentShowKey, DateTime.Now.ToString("d", CultureInfo.InvariantCulture));
 
                 imageDict.Remove(currentShowKey);
 
