@@ -302,15 +302,15 @@ namespace Easy.Framework
             return eSocketStateType;
         }
 
+        /// <summary>
+        /// Called by Disconnect, under its lock.
+        /// </summary>
         protected void Clear()
         {
-            lock (queueLock)
-            {
-                _receiveCache.Clear();
-                sendQueue.Clear();
-                receiveQueue.Clear();
-                receiveBlockQueue.Clear();
-            }
+            _receiveCache.Clear();
+            sendQueue.Clear();
+            receiveQueue.Clear();
+            receiveBlockQueue.Clear();
         }
 
         public void Dispose()
