@@ -96,7 +96,7 @@ public class FWindowAnimation
     /// </summary>
     static float Bezier(float p1, float p2, float p3, float t)
     {
-        return (1f - t) * (1f - t) * (float)p1 + 2f * t * (1f - t) * (float)p2 + t * t * (float)p3;
+        return (1f - t) * (1f - t) * p1 + 2f * t * (1f - t) * p2 + t * t * p3;
     }
 
     static float Bezier(float p1, float p2, float p3, float p4, float t) {

@@ -418,7 +418,7 @@ return wrap, meta, class, namespace";
             var ps = invoke.GetParameters().Select(p => Expression.Parameter(p.ParameterType, p.Name)).ToArray();
             var args = Expression.NewArrayInit(typeof(object), ps.Select(p => Expression.Convert(p, typeof(object))));
             Expression body = Expression.Call(Expression.Constant(f), typeof(LuaFunctionRef).GetMethod("Call"), args, Expression.Constant(invoke.ReturnType));
-            body = invoke.ReturnType == typeof(void) ? Expression.Block(typeof(void), body) : (Expression)Expression.Convert(body, invoke.ReturnType);
+            body = invoke.ReturnType == typeof(void) ? Expression.Block(typeof(void), body) : Expression.Convert(body, invoke.ReturnType);
             return Expression.Lambda(type, body, ps).Compile();
         }
     }

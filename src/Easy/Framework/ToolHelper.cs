@@ -26,7 +26,7 @@ namespace Easy.Framework
                     {
                         continue;
                     }
-                    object value = property.PropertyType == typeof(GameObject) ? (object)child.gameObject : child.GetComponent(property.PropertyType);
+                    object value = property.PropertyType == typeof(GameObject) ? child.gameObject : child.GetComponent(property.PropertyType);
                     property.SetValue(view, value);
                     break;
                 }

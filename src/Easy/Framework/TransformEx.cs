@@ -87,7 +87,7 @@ namespace Easy.Framework
         public static void SetColliderActive<T>(this Transform transform, bool value) where T : Collider
         {
             // Only the first T component found is toggled, and nothing happens if there is none.
-            var collder = transform.GetComponent<T>() as Collider;
+            var collder = transform.GetComponent<T>();
             if (collder != null)
             {
                 collder.enabled = value;
