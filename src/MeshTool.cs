@@ -233,7 +233,6 @@ public class MeshTool
         // mergeSubMeshes true flattens every part into one submesh, so the result is a single
         // entry in the final combine.
         m.CombineMeshes(cis.ToArray(), true, false);
-        CombineInstance ci = new CombineInstance {mesh = m, subMeshIndex = 0};
-        return ci;
+        return new CombineInstance {mesh = m, subMeshIndex = 0};
     }
 }

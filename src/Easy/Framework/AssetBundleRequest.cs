@@ -19,8 +19,7 @@ namespace Easy.Framework
         /// </summary>
         public AssetBundle LoadAssetBundle()
         {
-            var ab = FAssetBundleLoader.RequestAssetBundleImmediate(this.bundleName);
-            return ab;
+            return FAssetBundleLoader.RequestAssetBundleImmediate(this.bundleName);
         }
 
         /// <summary>

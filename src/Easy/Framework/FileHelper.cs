@@ -59,8 +59,7 @@ namespace Easy.Framework
         /// <returns></returns>
         public static string[] GetDirectories(string path)
         {
-            var files = Directory.GetDirectories(path);
-            return files;
+            return Directory.GetDirectories(path);
         }
 
         /// <summary>
