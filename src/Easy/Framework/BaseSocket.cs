@@ -135,11 +135,11 @@ namespace Easy.Framework
                         while (true)
                         {
                             //提取包体长度
-                            if (_receiveCache.Count < 28)
+                            if (_receiveCache.Count < Packet.PACKET_HEAD)
                             {
                                 break;
                             }
-                            var bodyLengthData = _receiveCache.GetRange(2, 4).ToArray();
+                            var bodyLengthData = _receiveCache.GetRange(Packet.PACKET_VER, Packet.PACKET_LEN).ToArray();
                             int bodyLength = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(bodyLengthData, 0));
                         
                             //包长度至少要包含长度字段本身

@@ -36,7 +36,7 @@ namespace Easy.Network
             this.socket.NoDelay = true;
             this.innArgs.Completed += OnComplete;
             this.outArgs.Completed += OnComplete;
-            this.packetSizeCache = new byte[28];
+            this.packetSizeCache = new byte[Packet.PACKET_HEAD];
             this.memoryStream = new MemoryStream(65535);
             this.parser = new PacketParser(recvBuffer, memoryStream);
             this.RemoteAddress = ipEndPoint;
