@@ -80,12 +80,9 @@ public class MeshTool
             {
                 tex = Texture2D.whiteTexture;
             }
-            if (tex != null)
-            {
-                textures.Add(tex as Texture2D);
-                w += tex.width;
-                h += tex.height;
-            }
+            textures.Add(tex as Texture2D);
+            w += tex.width;
+            h += tex.height;
             if (smr.sharedMesh.subMeshCount > 1)
             {
                 Texture tex2 = smr.sharedMaterials.Length > 1 ? smr.sharedMaterials[1].mainTexture : null;
